@@ -150,11 +150,11 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
 
             switch(serializer.SerializerMode)
             {
-                case SerializerMode.Reading:
+                case SerializerMode.Read:
                     Read(serializer);
                     break;
 
-                case SerializerMode.Writing:
+                case SerializerMode.Write:
                     Write(serializer);
                     break;
             }
