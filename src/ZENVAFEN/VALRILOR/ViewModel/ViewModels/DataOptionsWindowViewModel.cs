@@ -19,7 +19,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
     /// <summary>
     /// View model which serves as the data context for the main window.
     /// </summary>
-    public class DataOptionsWindowViewModel : Messaging.ViewModel, ISerializableObject
+    public class DataOptionsWindowViewModel : ViewModel, ISerializableObject
     {
         //
         // Constants

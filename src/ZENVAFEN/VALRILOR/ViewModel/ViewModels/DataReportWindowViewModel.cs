@@ -764,6 +764,20 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
             };
         }
 
+        /// <summary>
+        /// Gets the tabular report file provider for the specified file name.
+        /// </summary>
+        /// <param name="fileName">File name.</param>
+        /// <returns>Tabular report file provider.</returns>
+        protected virtual ITabularReportFileProvider GetTabularReportFileProvider(string fileName)
+        {
+            return new ExcelReportFileProvider
+            {
+                FileName = fileName,
+                GetCellName = GetExcelCellName
+            };
+        }
+
         #endregion Private and Protected Methods
 
         #region Static Constructors
