@@ -137,6 +137,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
             using (IDatabase database = Database)
             {
                 ChosenVariables.Add(new VariableViewModel(Model.Objects.Variable.GetByID(FIPS_VARIABLE_ID, database)));
+                _chosenVariableIDs.Add(FIPS_VARIABLE_ID);
             }
         }
 
