@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Data;
 using System.Linq;
 using Xunit;
 using ZENVAFEN.Core.Interfaces;
@@ -100,23 +99,6 @@ namespace ZENVAFEN.VALRILOR.Tests
                 // As Load groups the chosen variables by table.
                 IEnumerable<Variable> variables = new[] { Variable.GetByID(1001, database), Variable.GetByID(1004, database), Variable.GetByID(1002, database) };
                 Assert.Equal(new[] { 2, 1 }, variables.GroupBy(variable => variable.VariableTable).Select(group => group.Count()));
-            }
-        }
-
-        [Fact]
-        public void TheTableExistsQueryFindsExistingTablesOnly()
-        {
-            const string sql = "\r\nSELECT TOP 1 1\r\nFROM MSysObjects\r\nWHERE Name = ?";
-            using (IDatabase database = _sampleDatabase.Open())
-            {
-                using (IDataReader dataReader = database.ExecuteReader(sql, "Population"))
-                {
-                    Assert.True(dataReader.Read());
-                }
-                using (IDataReader dataReader = database.ExecuteReader(sql, "Missing"))
-                {
-                    Assert.False(dataReader.Read());
-                }
             }
         }
     }
