@@ -7,7 +7,7 @@ namespace Microsoft.Office.Interop.Access.Dao
     /// <summary>
     /// Provides access to a Database object in DAO.DLL
     /// </summary>
-    [ComImport, Guid("00000071-0000-0010-8000-00AA006D2EA4"), TypeIdentifier, DefaultMember("TableDefs")]
+    [ComImport, Guid("00000071-0000-0010-8000-00AA006D2EA4"), TypeIdentifier, DefaultMember("TableDefs"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Database : _DAO
     {
         /// <summary>

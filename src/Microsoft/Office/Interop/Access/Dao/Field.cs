@@ -7,7 +7,7 @@ namespace Microsoft.Office.Interop.Access.Dao
     /// <summary>
     /// Provides access to a Field object in DAO.DLL
     /// </summary>
-    [ComImport, Guid("00000051-0000-0010-8000-00AA006D2EA4"), TypeIdentifier, DefaultMember("Value")]
+    [ComImport, Guid("00000051-0000-0010-8000-00AA006D2EA4"), TypeIdentifier, DefaultMember("Value"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Field : _DAO
     {
         /// <summary>

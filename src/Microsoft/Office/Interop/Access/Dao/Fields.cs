@@ -6,7 +6,7 @@ namespace Microsoft.Office.Interop.Access.Dao
     /// <summary>
     /// Provides access to the Fields object in DAO.DLL
     /// </summary>
-    [Guid("00000053-0000-0010-8000-00AA006D2EA4"), ComImport, TypeIdentifier]
+    [Guid("00000053-0000-0010-8000-00AA006D2EA4"), ComImport, TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Fields : _DynaCollection, _Collection
     {
         /// <summary>

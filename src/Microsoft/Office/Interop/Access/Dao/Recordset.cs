@@ -7,7 +7,7 @@ namespace Microsoft.Office.Interop.Access.Dao
     /// <summary>
     /// Provides access to the Recordset object in DAO.DLL
     /// </summary>
-    [Guid("00000031-0000-0010-8000-00AA006D2EA4"), ComImport, TypeIdentifier, DefaultMember("Fields")]
+    [Guid("00000031-0000-0010-8000-00AA006D2EA4"), ComImport, TypeIdentifier, DefaultMember("Fields"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Recordset : _DAO
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace Microsoft.Office.Interop.Access.Dao
     /// <summary>
     /// Provides access to the _DBEngine in DAO.DLL
     /// </summary>
-    [ComImport, Guid("00000021-0000-0010-8000-00AA006D2EA4"), DefaultMember("Workspaces"), TypeIdentifier]
+    [ComImport, Guid("00000021-0000-0010-8000-00AA006D2EA4"), DefaultMember("Workspaces"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface _DBEngine : _DAO
     {
         /// <summary>
