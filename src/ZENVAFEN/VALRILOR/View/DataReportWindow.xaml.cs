@@ -1,5 +1,7 @@
 using System.Windows;
+using System.Windows.Controls;
 using ZENVAFEN.Core.Interfaces;
+using ZENVAFEN.VALRILOR.ViewModel.ViewModels;
 
 namespace ZENVAFEN.VALRILOR.View
 {
@@ -12,6 +14,15 @@ namespace ZENVAFEN.VALRILOR.View
         public DataReportWindow()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Heads each column with its DataColumn's Caption, the database column name; the column
+        /// binds on its ColumnName, in which commas stand as '|'.
+        /// </summary>
+        private void OnAutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
+        {
+            e.Column.Header = ((DataReportWindowViewModel)DataContext).DataTable.Columns[e.PropertyName].Caption;
         }
     }
 }
