@@ -8,14 +8,16 @@ namespace ZENVAFEN.VALRILOR.Tests
 {
     /// <summary>
     /// The program's configuration for the tests: its DataSource is a sample database, and its
-    /// message box and help provider record what they are asked to show.
+    /// message box and help provider record what they are asked to show, and its save dialog
+    /// chooses SaveFileName, if it is set.
     /// </summary>
-    public class TestConfiguration : IConfiguration, IMessageBox, IHelpProvider
+    public class TestConfiguration : IConfiguration, IMessageBox, IHelpProvider, ISaveFileDialog
     {
         public const string HELP_FILE_NAME = "VALRILOR.chm";
 
         public readonly List<string> Messages = new List<string>();
         public readonly List<Tuple<string, HelpNavigator, object>> HelpTopics = new List<Tuple<string, HelpNavigator, object>>();
+        public string SaveFileName;
 
         private TestConfiguration(string dataSource)
         {
@@ -39,7 +41,7 @@ namespace ZENVAFEN.VALRILOR.Tests
         public string HelpFileName { get { return HELP_FILE_NAME; } }
         public IMessageBox MessageBox { get { return this; } }
         public IOpenFileDialog OpenFileDialog { get { return null; } }
-        public ISaveFileDialog SaveFileDialog { get { return null; } }
+        public ISaveFileDialog SaveFileDialog { get { return this; } }
         public IDataReportWindowProvider DataReportWindowProvider { get { return null; } }
         public IHelpProvider HelpProvider { get { return this; } }
         public IDatabaseNewTableNameChooserWindowProvider DatabaseNewTableNameChooserWindowProvider { get { return null; } }
@@ -48,6 +50,12 @@ namespace ZENVAFEN.VALRILOR.Tests
         {
             Messages.Add(message);
             return defaultResult;
+        }
+
+        public bool? Show(string filter, string fileName, out string newFileName)
+        {
+            newFileName = SaveFileName;
+            return SaveFileName != null;
         }
 
         public void Show(string helpFileName)

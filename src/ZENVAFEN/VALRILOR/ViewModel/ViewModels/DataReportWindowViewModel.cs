@@ -90,6 +90,26 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
         /// </summary>
         private const string ACCESS_MUST_BE_INSTALLED_TO_EXPORT_TO_ACCESS_MESSAGE = "Access must be installed to export to Access.";
 
+        /// <summary>
+        /// ERROR_OCCURRED_WHILE_GENERATING_REPORT_TITLE constant.
+        /// </summary>
+        private const string ERROR_OCCURRED_WHILE_GENERATING_REPORT_TITLE = "Error While Generating Report";
+
+        /// <summary>
+        /// ERROR_OCCURRED_WHILE_GENERATING_REPORT_MESSAGE constant.
+        /// </summary>
+        private const string ERROR_OCCURRED_WHILE_GENERATING_REPORT_MESSAGE = "An error occurred while generating the report:{0}{0}{1}";
+
+        /// <summary>
+        /// ERROR_OCCURRED_WHILE_EXPORTING_REPORT_TITLE constant.
+        /// </summary>
+        private const string ERROR_OCCURRED_WHILE_EXPORTING_REPORT_TITLE = "Error While Exporting";
+
+        /// <summary>
+        /// ERROR_OCCURRED_WHILE_EXPORTING_REPORT_MESSAGE constant.
+        /// </summary>
+        private const string ERROR_OCCURRED_WHILE_EXPORTING_REPORT_MESSAGE = "An error occurred while exporting the report:{0}{0}{1}";
+
         #endregion Private Constants
 
         #region Private Static Readonly Fields
@@ -336,9 +356,14 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                     IEnumerable<Location> reportLocations = Location.GetByIDSet(new HashSet<int>(locationIDs), database).Union<Location>(Location.GetByLocationTypeIDSet(new HashSet<int>(locationTypeIDs), database));
                     // Each FIPS becomes a quoted SQL literal with embedded single quotes doubled,
                     // for example O'X becomes 'O''X'. A null FIPS becomes ''. The joined list
-                    // feeds every table's IN clause.
+                    // feeds every table's IN clause; with no locations it is NULL, which matches
+                    // no row, as an empty list is not valid SQL.
                     string locationFIPSString = string.Join(", ", from location in reportLocations
                                                                   select string.Format("'{0}'", (location.FIPS ?? string.Empty).Replace("'", "''")));
+                    if (locationFIPSString.Length == 0)
+                    {
+                        locationFIPSString = "NULL";
+                    }
                     // Rows are seeded in FIPS order before any data is merged, so the grid starts
                     // sorted by county code.
                     foreach (Location orderedLocation in reportLocations.OrderBy((Location location) => location.FIPS))
@@ -417,7 +442,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                 {
                     // The database is disposed even when a query throws. The exception still
                     // leaves DoWork, so the ordering step and the busy-flag reset below do not
-                    // run.
+                    // run; ShowWorkerError clears the flags and shows the error.
                     if (database != null)
                     {
                         database.Dispose();
@@ -446,6 +471,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                 IsLoading = false;
                 IsLoadingOrExporting = false;
             };
+            backgroundWorker.RunWorkerCompleted += (object sender, RunWorkerCompletedEventArgs e) => ShowWorkerError(e, ERROR_OCCURRED_WHILE_GENERATING_REPORT_TITLE, ERROR_OCCURRED_WHILE_GENERATING_REPORT_MESSAGE);
             backgroundWorker.RunWorkerAsync();
         }
 
@@ -497,6 +523,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                     }
                     IsLoadingOrExporting = false;
                 };
+                backgroundWorker.RunWorkerCompleted += (object sender, RunWorkerCompletedEventArgs e) => ShowWorkerError(e, ERROR_OCCURRED_WHILE_EXPORTING_REPORT_TITLE, ERROR_OCCURRED_WHILE_EXPORTING_REPORT_MESSAGE);
                 backgroundWorker.RunWorkerAsync();
             }
         }
@@ -571,19 +598,20 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                     {
                         // The header uses Captions, so the original column names appear rather
                         // than the '|' forms. Every header and value is wrapped in double quotes,
-                        // and a null value is written as "".
+                        // with its own double quotes doubled, and a null value is written as "".
                         textWriter.WriteLine(string.Join(",", from DataColumn dataColumn in _dataTable.Columns
-                                                              select string.Format("\"{0}\"", dataColumn.Caption)));
+                                                              select string.Format("\"{0}\"", dataColumn.Caption.Replace("\"", "\"\""))));
                         // Rows are written in table order, which is FIPS order as seeded during
                         // loading.
                         foreach (DataRow dataRow in _dataTable.Rows)
                         {
                             textWriter.WriteLine(string.Join(",", from o in dataRow.ItemArray
-                                                                   select string.Format("\"{0}\"", o)));
+                                                                   select string.Format("\"{0}\"", Convert.ToString(o).Replace("\"", "\"\""))));
                         }
                     }
                     IsLoadingOrExporting = false;
                 };
+                backgroundWorker.RunWorkerCompleted += (object sender, RunWorkerCompletedEventArgs e) => ShowWorkerError(e, ERROR_OCCURRED_WHILE_EXPORTING_REPORT_TITLE, ERROR_OCCURRED_WHILE_EXPORTING_REPORT_MESSAGE);
                 backgroundWorker.RunWorkerAsync();
             }
         }
@@ -664,31 +692,46 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                         // DAO opens the same configured data source file, and the CREATE TABLE
                         // statement is executed there.
                         Microsoft.Office.Interop.Access.Dao.Database database = dBEngine.OpenDatabase(ConfigurationManager.Instance.Configuration.DataSource, Missing.Value, Missing.Value, Missing.Value);
-                        database.Execute(stringBuilder.ToString(), Missing.Value);
-                        Recordset recordset = database.OpenRecordset(tableName, Missing.Value, Missing.Value, Missing.Value);
-                        // Fields are looked up once by Caption and stored in DataTable column
-                        // order, so fields[k] matches dataRow[k] for every row.
-                        Field[] fields = new Field[_dataTable.Columns.Count];
-                        for (int j = 0; j < _dataTable.Columns.Count; j++)
+                        // The recordset and the database are closed even when a statement or a row
+                        // fails.
+                        try
                         {
-                            fields[j] = recordset.Fields[_dataTable.Columns[j].Caption];
-                        }
-                        foreach (DataRow dataRow in _dataTable.Rows)
-                        {
-                            recordset.AddNew();
-                            for (int k = 0; k < fields.Length; k++)
+                            database.Execute(stringBuilder.ToString(), Missing.Value);
+                            Recordset recordset = database.OpenRecordset(tableName, Missing.Value, Missing.Value, Missing.Value);
+                            try
                             {
-                                fields[k].Value = dataRow[k];
+                                // Fields are looked up once by Caption and stored in DataTable column
+                                // order, so fields[k] matches dataRow[k] for every row.
+                                Field[] fields = new Field[_dataTable.Columns.Count];
+                                for (int j = 0; j < _dataTable.Columns.Count; j++)
+                                {
+                                    fields[j] = recordset.Fields[_dataTable.Columns[j].Caption];
+                                }
+                                foreach (DataRow dataRow in _dataTable.Rows)
+                                {
+                                    recordset.AddNew();
+                                    for (int k = 0; k < fields.Length; k++)
+                                    {
+                                        fields[k].Value = dataRow[k];
+                                    }
+                                    // Each row is committed on its own as it is added. A failure partway
+                                    // leaves the rows already written in the new table.
+                                    recordset.Update(1, false);
+                                }
                             }
-                            // Each row is committed on its own as it is added. A failure partway
-                            // leaves the rows already written in the new table.
-                            recordset.Update(1, false);
+                            finally
+                            {
+                                recordset.Close();
+                            }
                         }
-                        recordset.Close();
-                        database.Close();
+                        finally
+                        {
+                            database.Close();
+                        }
                     }
                     IsLoadingOrExporting = false;
                 };
+                backgroundWorker.RunWorkerCompleted += (object sender, RunWorkerCompletedEventArgs e) => ShowWorkerError(e, ERROR_OCCURRED_WHILE_EXPORTING_REPORT_TITLE, ERROR_OCCURRED_WHILE_EXPORTING_REPORT_MESSAGE);
                 backgroundWorker.RunWorkerAsync();
             }
         }
@@ -749,6 +792,23 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
             // Any other column type, such as decimal or DateTime, throws. That stops the Access
             // export after the type check and before CREATE TABLE runs.
             throw new ArgumentException(EXCEPTION_UNHANDLED_DATA_TYPE);
+        }
+
+        /// <summary>
+        /// Ends a load or an export worker: one that threw left its busy flags set, so they are
+        /// cleared here and its error is shown.
+        /// </summary>
+        /// <param name="e">Completion of the worker.</param>
+        /// <param name="title">Title of the error message.</param>
+        /// <param name="message">Format of the error message, of a new line and the error's message.</param>
+        private void ShowWorkerError(RunWorkerCompletedEventArgs e, string title, string message)
+        {
+            if (e.Error != null)
+            {
+                IsLoading = false;
+                IsLoadingOrExporting = false;
+                ConfigurationManager.Instance.Configuration.MessageBox.Show(title, string.Format(message, Environment.NewLine, e.Error.Message), MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK);
+            }
         }
 
         /// <summary>
