@@ -187,10 +187,14 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
 
             // Iterates the saved list rather than the set, so the saved order is restored. For
             // example, saved IDs 1001, 7, 3 come back in that order even though the query used an
-            // unordered set.
+            // unordered set. A saved ID no longer in the database is skipped.
             foreach (int variableID in variableIDs)
             {
-                LoadVariable(variables[variableID]);
+                Variable variable;
+                if (variables.TryGetValue(variableID, out variable))
+                {
+                    LoadVariable(variable);
+                }
             }
         }
 
