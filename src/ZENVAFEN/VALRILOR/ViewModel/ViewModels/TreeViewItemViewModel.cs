@@ -11,6 +11,7 @@ using GalaSoft.MvvmLight.Command;
 using System.Windows.Input;
 
 using ZENVAFEN.Core;
+using ZENVAFEN.Core.Interfaces;
 
 namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels {
     #region TreeViewItemViewModel *****************************************************
@@ -18,6 +19,9 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels {
     /// Base class for all ViewModel classes representing nodes in a TreeView.
     /// </summary>
     public abstract class TreeViewItemViewModel : ViewModel {
+        private const string ERROR_OCCURRED_WHILE_LOADING_CHILDREN_TITLE = "Error While Loading";
+        private const string ERROR_OCCURRED_WHILE_LOADING_CHILDREN_MESSAGE = "An error occurred while loading the items of this branch:{0}{0}{1}";
+
         #region Fields and properties
         #region IsExpanded
         /// <summary>
@@ -114,14 +118,22 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels {
                     if (this.Parent != null && this.Parent is TreeViewItemViewModel) {
                         (this.Parent as TreeViewItemViewModel).IsExpanded = true;
                     }
-                    // Checked on every expand, so a second expand before the first load finishes
-                    // starts another worker.
-                    if (!this.IsLoaded) {
+                    // Checked on every expand; a second expand before the first load finishes
+                    // starts no other worker.
+                    if (!this.IsLoaded && !_isLoadingChildren) {
+                        _isLoadingChildren = true;
                         BackgroundWorker worker = new BackgroundWorker();
                         worker.DoWork += new DoWorkEventHandler(this.GetChildren);
                         // RunWorkerCompleted runs on the thread that started the worker, so
                         // Children is changed on the UI thread here.
                         worker.RunWorkerCompleted += (sender, e) => {
+                            _isLoadingChildren = false;
+                            // A failed fetch leaves the placeholder and the node not loaded, so a
+                            // later expand fetches again.
+                            if (e.Error != null) {
+                                ConfigurationManager.Instance.Configuration.MessageBox.Show(ERROR_OCCURRED_WHILE_LOADING_CHILDREN_TITLE, string.Format(ERROR_OCCURRED_WHILE_LOADING_CHILDREN_MESSAGE, Environment.NewLine, e.Error.Message), MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK);
+                                return;
+                            }
                             Collection<TreeViewItemViewModel> children = e.Result as Collection<TreeViewItemViewModel>;
 
                             // Clearing removes the placeholder child added when lazy loading was
@@ -156,6 +168,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels {
         }
 
         private bool _isExpanded;
+        private bool _isLoadingChildren;
         #endregion
 
         #region IsLoaded
