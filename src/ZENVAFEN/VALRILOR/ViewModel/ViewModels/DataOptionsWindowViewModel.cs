@@ -264,6 +264,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                     && !message.NewValue)
                 {
                     IsLoadingOrSaving = false;
+                    TryInitializeWindowTitle();
                 }
             });
 
@@ -572,11 +573,9 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                     // seeks back to the start before reading the full contents.
                     if (!CanLoad(new ReaderSerializer(_fileStream)))
                     {
-                        // The stream is dropped without being disposed, so the next
-                        // SyncFileStreamWithFileName finds _fileStream null and has nothing to
-                        // close.
+                        // With no name, this disposes the stream and releases the file's lock.
                         FileName = null;
-                        _fileStream = null;
+                        SyncFileStreamWithFileName();
                         ConfigurationManager.Instance.Configuration.MessageBox.Show(QUERY_FILE_SAVED_BY_DIFFERENT_VERSION_OF_VALRILOR_QUERY_SYSTEM_TITLE,
                                                                                     QUERY_FILE_SAVED_BY_DIFFERENT_VERSION_OF_VALRILOR_QUERY_SYSTEM_MESSAGE,
                                                                                     MessageBoxButton.OK,
@@ -590,9 +589,9 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                 catch (Exception exception)
                 {
                     // Any failure, whether opening, reading the version or loading, leaves the
-                    // instance as a new, unnamed query file.
+                    // instance as a new, unnamed query file, with its stream disposed.
                     FileName = null;
-                    _fileStream = null;
+                    SyncFileStreamWithFileName();
                     ConfigurationManager.Instance.Configuration.MessageBox.Show(ERROR_OCCURRED_WHILE_OPENING_QUERY_FILE_TITLE,
                                                                                 string.Format(ERROR_OCCURRED_WHILE_OPENING_QUERY_FILE_MESSAGE,
                                                                                               Environment.NewLine,
@@ -604,7 +603,8 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
 
                 // This runs after success and after both failure paths. While a load is still in
                 // progress, TryInitializeWindowTitle does nothing because IsLoadingOrSaving is
-                // true; the title is refreshed later by the next qualifying call.
+                // true; the title is refreshed when the location selector reports that it has
+                // finished loading.
                 IsDirty = false;
                 TryInitializeWindowTitle();
             }
@@ -752,27 +752,45 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                     FileName = newFileName;
                     // This disposes the stream of the current file, which releases its lock, and
                     // opens the chosen one.
-                    SyncFileStreamWithFileName();
-                    if (!CanLoad(new ReaderSerializer(_fileStream)))
+                    try
                     {
-                        FileName = oldFileName;
-                        // This reopens the previous file so that later saves still have a stream
-                        // to write to. With no previous name, the stream stays null.
                         SyncFileStreamWithFileName();
-                        ConfigurationManager.Instance.Configuration.MessageBox.Show(QUERY_FILE_SAVED_BY_DIFFERENT_VERSION_OF_VALRILOR_QUERY_SYSTEM_TITLE,
-                                                                                    QUERY_FILE_SAVED_BY_DIFFERENT_VERSION_OF_VALRILOR_QUERY_SYSTEM_MESSAGE,
+                        if (!CanLoad(new ReaderSerializer(_fileStream)))
+                        {
+                            FileName = oldFileName;
+                            // This reopens the previous file so that later saves still have a stream
+                            // to write to. With no previous name, the stream stays null.
+                            SyncFileStreamWithFileName();
+                            ConfigurationManager.Instance.Configuration.MessageBox.Show(QUERY_FILE_SAVED_BY_DIFFERENT_VERSION_OF_VALRILOR_QUERY_SYSTEM_TITLE,
+                                                                                        QUERY_FILE_SAVED_BY_DIFFERENT_VERSION_OF_VALRILOR_QUERY_SYSTEM_MESSAGE,
+                                                                                        MessageBoxButton.OK,
+                                                                                        MessageBoxImage.Error,
+                                                                                        MessageBoxResult.OK);
+                            return;
+                        }
+
+                        // Dirty is cleared and the title is set before Load begins. Once Load raises
+                        // IsLoadingOrSaving, title updates are suppressed until loading ends.
+                        IsDirty = false;
+                        TryInitializeWindowTitle();
+                        Load(_fileStream);
+                        SelectFirstTabs();
+                    }
+                    catch (Exception exception)
+                    {
+                        // As in TryAutoLoad, a file that cannot be opened, read or loaded leaves
+                        // the instance as a new, unnamed query file, with its stream disposed.
+                        FileName = null;
+                        SyncFileStreamWithFileName();
+                        ConfigurationManager.Instance.Configuration.MessageBox.Show(ERROR_OCCURRED_WHILE_OPENING_QUERY_FILE_TITLE,
+                                                                                    string.Format(ERROR_OCCURRED_WHILE_OPENING_QUERY_FILE_MESSAGE,
+                                                                                                  Environment.NewLine,
+                                                                                                  exception.Message),
                                                                                     MessageBoxButton.OK,
                                                                                     MessageBoxImage.Error,
                                                                                     MessageBoxResult.OK);
-                        return;
+                        TryInitializeWindowTitle();
                     }
-
-                    // Dirty is cleared and the title is set before Load begins. Once Load raises
-                    // IsLoadingOrSaving, title updates are suppressed until loading ends.
-                    IsDirty = false;
-                    TryInitializeWindowTitle();
-                    Load(_fileStream);
-                    SelectFirstTabs();
                 }
             }
         }
@@ -899,17 +917,29 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
             _isPerformingBulkChanges = true;
             // IsLoadingOrSaving is deliberately left true here. It is cleared by the location
             // selector's IsLoading message once that control finishes, and not at the end of this
-            // method.
+            // method, unless the load throws.
             BusyText = BUSY_TEXT_LOADING;
             IsLoadingOrSaving = true;
 
-            // Before loading each property, reset the stream position to its beginning to prepare for the first version read.
-            stream.Seek(0, SeekOrigin.Begin);
-            // If the stream is null, for example when no file is named, the Seek above throws
-            // before anything is read.
-            Serialize(new ReaderSerializer(stream));
-
-            _isPerformingBulkChanges = false;
+            try
+            {
+                // Before loading each property, reset the stream position to its beginning to prepare for the first version read.
+                stream.Seek(0, SeekOrigin.Begin);
+                // If the stream is null, for example when no file is named, the Seek above throws
+                // before anything is read.
+                Serialize(new ReaderSerializer(stream));
+            }
+            catch
+            {
+                // A load that throws gets no IsLoading message from the location selector, so its
+                // busy state ends here.
+                IsLoadingOrSaving = false;
+                throw;
+            }
+            finally
+            {
+                _isPerformingBulkChanges = false;
+            }
         }
 
         /// <summary>
