@@ -795,8 +795,8 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
         }
 
         /// <summary>
-        /// Ends a load or an export worker: one that threw left its busy flags set, so they are
-        /// cleared here and its error is shown.
+        /// Ends a load or an export worker: one that threw left its busy flags set, so its error is
+        /// shown and then the flags are cleared.
         /// </summary>
         /// <param name="e">Completion of the worker.</param>
         /// <param name="title">Title of the error message.</param>
@@ -805,9 +805,9 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
         {
             if (e.Error != null)
             {
+                ConfigurationManager.Instance.Configuration.MessageBox.Show(title, string.Format(message, Environment.NewLine, e.Error.Message), MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK);
                 IsLoading = false;
                 IsLoadingOrExporting = false;
-                ConfigurationManager.Instance.Configuration.MessageBox.Show(title, string.Format(message, Environment.NewLine, e.Error.Message), MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK);
             }
         }
 
