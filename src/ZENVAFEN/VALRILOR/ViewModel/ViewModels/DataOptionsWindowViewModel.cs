@@ -750,10 +750,10 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                     var oldFileName = FileName;
 
                     FileName = newFileName;
-                    // This disposes the stream of the current file, which releases its lock, and
-                    // opens the chosen one.
                     try
                     {
+                        // This disposes the stream of the current file, which releases its lock, and
+                        // opens the chosen one.
                         SyncFileStreamWithFileName();
                         if (!CanLoad(new ReaderSerializer(_fileStream)))
                         {

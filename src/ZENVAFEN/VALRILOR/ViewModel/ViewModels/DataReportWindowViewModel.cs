@@ -442,7 +442,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                 {
                     // The database is disposed even when a query throws. The exception still
                     // leaves DoWork, so the ordering step and the busy-flag reset below do not
-                    // run; ShowWorkerError clears the flags and shows the error.
+                    // run; ShowWorkerError shows the error and then clears the flags.
                     if (database != null)
                     {
                         database.Dispose();
