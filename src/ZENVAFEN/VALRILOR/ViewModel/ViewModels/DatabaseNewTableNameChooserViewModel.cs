@@ -305,18 +305,13 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
         #endregion
 
         /// <summary>
-        /// Builds the getter lambdas through reflection so that Core.Utility.GetName can derive the
-        /// property names, and this runs before any instance exists. The constructor depends on
-        /// this, since it uses TableNameName as a dictionary key. If "get_TableName" or
-        /// "get_DialogResult" is renamed without changing these strings, GetMethod returns null and
-        /// the type initializer fails.
+        /// Derives the property names before any instance exists. The constructor depends on this,
+        /// since it uses TableNameName as a dictionary key.
         /// </summary>
         static DatabaseNewTableNameChooserViewModel()
         {
-            ParameterExpression databaseNewTableNameChooserViewModel = Expression.Parameter(typeof(DatabaseNewTableNameChooserViewModel), "databaseNewTableNameChooserViewModel");
-
-            _tableNameName = Core.Utility.GetName(Expression.Lambda<Func<DatabaseNewTableNameChooserViewModel, string>>(Expression.Property(databaseNewTableNameChooserViewModel, typeof(DatabaseNewTableNameChooserViewModel).GetMethod("get_TableName")), databaseNewTableNameChooserViewModel));
-            _dialogResultName = Core.Utility.GetName(Expression.Lambda<Func<DatabaseNewTableNameChooserViewModel, bool?>>(Expression.Property(databaseNewTableNameChooserViewModel, typeof(DatabaseNewTableNameChooserViewModel).GetMethod("get_DialogResult")), databaseNewTableNameChooserViewModel));
+            _tableNameName = Utility.GetName<DatabaseNewTableNameChooserViewModel, string>(databaseNewTableNameChooserViewModel => databaseNewTableNameChooserViewModel.TableName);
+            _dialogResultName = Utility.GetName<DatabaseNewTableNameChooserViewModel, bool?>(databaseNewTableNameChooserViewModel => databaseNewTableNameChooserViewModel.DialogResult);
         }
 
         #endregion

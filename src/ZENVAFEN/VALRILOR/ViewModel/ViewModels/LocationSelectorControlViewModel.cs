@@ -539,20 +539,8 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
     /// </summary>
     static LocationSelectorControlViewModel()
     {
-      ParameterExpression locationSelectorControlViewModelParameterExpression = Expression.Parameter(typeof(LocationSelectorControlViewModel), "locationSelectorControlViewModel");
-      _isLoadingName = Utility.GetName<LocationSelectorControlViewModel, Boolean>(
-                                Expression.Lambda<Func<LocationSelectorControlViewModel, Boolean>>(
-                                  Expression.Property(locationSelectorControlViewModelParameterExpression,
-                                    typeof(LocationSelectorControlViewModel).GetMethod("get_IsLoading", new Type[] { })),
-                                      new ParameterExpression[] { locationSelectorControlViewModelParameterExpression }));
-
-      ParameterExpression locationSelectorControlViewModelParameterExpression2 = Expression.Parameter(typeof(LocationSelectorControlViewModel), "locationSelectorControlViewModel");
-
-      _tabsSelectedIndexName = Utility.GetName<LocationSelectorControlViewModel, Int32>(
-                                     Expression.Lambda<Func<LocationSelectorControlViewModel, Int32>>(
-                                       Expression.Property(locationSelectorControlViewModelParameterExpression2,
-                                         typeof(LocationSelectorControlViewModel).GetMethod("get_TabsSelectedIndex", new Type[] { })),
-                                           new ParameterExpression[] { locationSelectorControlViewModelParameterExpression2 }));
+      _isLoadingName = Utility.GetName<LocationSelectorControlViewModel, Boolean>(locationSelectorControlViewModel => locationSelectorControlViewModel.IsLoading);
+      _tabsSelectedIndexName = Utility.GetName<LocationSelectorControlViewModel, Int32>(locationSelectorControlViewModel => locationSelectorControlViewModel.TabsSelectedIndex);
     }
   }
 }
