@@ -12,7 +12,7 @@ using ZENVAFEN.Core.Interfaces;
 namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels {
     public class CategoryVariableViewModel : ViewModel {
 
-        static public readonly string _isSelectedName;
+        static private readonly string _isSelectedName;
 
         private bool _isSelected;
 
@@ -20,9 +20,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels {
         static public string IsSelectedName { get { return _isSelectedName; } }
 
         static CategoryVariableViewModel() {
-            // The name comes from VariableViewModel.IsSelected, not from this class, so
-            // notifications raised here carry that property's name.
-            _isSelectedName = Utility.GetName<VariableViewModel, bool>(variableViewModel => variableViewModel.IsSelected);
+            _isSelectedName = Utility.GetName<CategoryVariableViewModel, bool>(categoryVariableViewModel => categoryVariableViewModel.IsSelected);
         }
 
         /// <summary>

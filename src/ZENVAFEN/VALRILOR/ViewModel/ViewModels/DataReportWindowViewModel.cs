@@ -852,7 +852,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
             _dataViewName = Utility.GetName((DataReportWindowViewModel dataReportWindowViewModel) => dataReportWindowViewModel.DataView);
             _isLoadingName = Utility.GetName((DataReportWindowViewModel dataReportWindowViewModel) => dataReportWindowViewModel.IsLoading);
             _isLoadingOrExportingName = Utility.GetName((DataReportWindowViewModel dataReportWindowViewModel) => dataReportWindowViewModel.IsLoadingOrExporting);
-            _busyTextName = Utility.GetName((DataOptionsWindowViewModel dataOptionsWindowViewModel) => dataOptionsWindowViewModel.BusyText);
+            _busyTextName = Utility.GetName((DataReportWindowViewModel dataReportWindowViewModel) => dataReportWindowViewModel.BusyText);
         }
 
         #endregion
