@@ -39,13 +39,13 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels {
                 foreach (Category childCategory in Model.Objects.Category.GetByParentCategoryID(this.Category.ID, database)) {
                     // Built on the UI thread by dispatcher call because GetChildren runs on a
                     // background worker.
-                    children.Add(DispatcherHelper.UIDispatcher.Invoke(new Func<CategoryTreeViewItemViewModel>(() => new CategoryTreeViewItemViewModel(childCategory, this._currentlyChosenVariables, this))) as CategoryTreeViewItemViewModel);
+                    children.Add(DispatcherHelper.UIDispatcher.Invoke(new Func<CategoryTreeViewItemViewModel>(() => new CategoryTreeViewItemViewModel(childCategory, this._currentlyChosenVariables, this))));
                 }
 
                 Collection<CategoryVariable> categoryVariables = Model.Objects.CategoryVariable.GetByCategoryID(this.Category.ID, database);
                 // A variable node is added even when the category has no variables, so every
                 // loaded category has at least one child.
-                children.Add(DispatcherHelper.UIDispatcher.Invoke(new Func<CategoryVariableCollectionTreeViewItemViewModel>(() => new CategoryVariableCollectionTreeViewItemViewModel(new Collection<CategoryVariableViewModel>(categoryVariables.Select(categoryVariable => new CategoryVariableViewModel(categoryVariable)).ToList()), this._currentlyChosenVariables, this))) as CategoryVariableCollectionTreeViewItemViewModel);
+                children.Add(DispatcherHelper.UIDispatcher.Invoke(new Func<CategoryVariableCollectionTreeViewItemViewModel>(() => new CategoryVariableCollectionTreeViewItemViewModel(new Collection<CategoryVariableViewModel>(categoryVariables.Select(categoryVariable => new CategoryVariableViewModel(categoryVariable)).ToList()), this._currentlyChosenVariables, this))));
             }
 
             e.Result = children;

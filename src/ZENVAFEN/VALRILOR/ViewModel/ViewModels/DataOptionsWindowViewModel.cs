@@ -619,7 +619,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
             // The version is read or written first, and then each child in a fixed order. Reading
             // and writing share this one method, so the file layout is: version, variables,
             // locations. Changing this order breaks existing files unless VERSION changes too.
-            var version = serializer.SerializeVersion(VERSION);
+            serializer.SerializeVersion(VERSION);
             VariableSelectorControlViewModel.Serialize(serializer);
             LocationSelectorControlViewModel.Serialize(serializer);
 
@@ -903,8 +903,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
             // The reader returns the version stored in the file; the VERSION argument does not
             // decide the result. Only an exact match is accepted, so files from both older and
             // newer versions are rejected.
-            var isLoadableVersion = (serializerReader.SerializeVersion(VERSION) == VERSION);
-            return isLoadableVersion;
+            return serializerReader.SerializeVersion(VERSION) == VERSION;
         }
 
         /// <summary>

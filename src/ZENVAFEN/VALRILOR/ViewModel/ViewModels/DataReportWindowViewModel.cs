@@ -400,7 +400,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
                             "FIPS",
                             locationFIPSString
                         });
-                        IDataReader dataReader = database.ExecuteReader(stringBuilder.ToString(), new object[0]);
+                        IDataReader dataReader = database.ExecuteReader(stringBuilder.ToString());
                         try
                         {
                             DataTable dataTable = new DataTable();

@@ -69,7 +69,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels {
                     foreach (Location childLocation in Model.Objects.Location.GetByParentLocationID(this.Location.ID, database)) {
                         // View models are built on the UI thread through the dispatcher, since
                         // this method runs on a background worker.
-                        children.Add(DispatcherHelper.UIDispatcher.Invoke(new Func<LocationTreeViewItemViewModel>(() => new LocationTreeViewItemViewModel(childLocation, this))) as LocationTreeViewItemViewModel);
+                        children.Add(DispatcherHelper.UIDispatcher.Invoke(new Func<LocationTreeViewItemViewModel>(() => new LocationTreeViewItemViewModel(childLocation, this))));
                     }
                 }
             }

@@ -14,7 +14,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
         /// Resolved once from a lambda so that the name passed when raising the change matches the
         /// property even after a rename.
         /// </summary>
-        static readonly string _isSelectedName = ZENVAFEN.Core.Utility.GetName<VariableViewModel, bool>(variableViewModel => variableViewModel.IsSelected);
+        static readonly string _isSelectedName = Utility.GetName<VariableViewModel, bool>(variableViewModel => variableViewModel.IsSelected);
 
         #endregion
 
@@ -101,7 +101,7 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
         {
             // The topic id is HelpID as a string, so a variable without one would pass an empty
             // string; CanExecute does not guard against this.
-            ConfigurationManager.Instance.Configuration.HelpProvider.Show(ZENVAFEN.VALRILOR.ViewModel.ConfigurationManager.Instance.Configuration.HelpFileName, Core.Interfaces.HelpNavigator.TopicId, this.Variable.HelpID.ToString());
+            ConfigurationManager.Instance.Configuration.HelpProvider.Show(ConfigurationManager.Instance.Configuration.HelpFileName, Core.Interfaces.HelpNavigator.TopicId, this.Variable.HelpID.ToString());
         }
 
         public bool ShowVariableHelpCanExecute()
