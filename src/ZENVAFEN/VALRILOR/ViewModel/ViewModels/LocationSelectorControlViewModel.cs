@@ -305,9 +305,9 @@ namespace ZENVAFEN.VALRILOR.ViewModel.ViewModels
       // one selects the queued children and clears IsLoading.
       if (firstLevelLocationsToLoad.Any())
       {
-        foreach (KeyValuePair<Int32, LocationTreeViewItemViewModel> keyValuePair2 in firstLevelLocationsToLoad)
+        foreach (KeyValuePair<Int32, LocationTreeViewItemViewModel> keyValuePair in firstLevelLocationsToLoad)
         {
-          keyValuePair2.Value.IsExpanded = true;
+          keyValuePair.Value.IsExpanded = true;
         }
       }
       else
